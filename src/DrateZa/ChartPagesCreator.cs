@@ -13,7 +13,7 @@ namespace DrateZa
 {
     class ChartPagesCreator : PagesCreatorBase
     {
-        private readonly Chart chart;
+        private readonly Chart.Chart chart;
         private readonly IReportDataSource dataSource;
         private readonly AnalyzeResult analyzeResult;
 
@@ -42,7 +42,7 @@ namespace DrateZa
 
         public ChartPagesCreator(IReportDataSource dataSource)
         {
-            chart = new Chart(dataSource);
+            chart = new Chart.Chart(dataSource);
             chart.Areas = MakeAreas();
             chart.HeaderModes = new List<ModeParams>
             {
@@ -70,8 +70,11 @@ namespace DrateZa
 
         public override int GetPagesCount()
         {
-            var begin = Begin < analyzeResult.MinDate ? analyzeResult.MinDate : Begin;
-            var end = End > analyzeResult.MaxDate ? analyzeResult.MaxDate : End;
+            var info = dataSource.GetWellInfo();
+            var minDate = analyzeResult.MinDate.ToTimeZoneOffsetHours(info.TimeZoneOffsetTotalHours);
+            var maxDate = analyzeResult.MaxDate.ToTimeZoneOffsetHours(info.TimeZoneOffsetTotalHours);
+            var begin = Begin < minDate ? minDate : Begin;
+            var end = End > maxDate ? maxDate : End;
             var delta = end - begin;
 
             return (int)Math.Ceiling(1.0 * delta / TimePerPage);

@@ -3,7 +3,7 @@ namespace DrateZa
     public static class Extensions
     {
         // Округляет число с учетом "доброго" округленного десятка для надписей для осей.
-        public static double NiceNumber(double val, bool ceil = false)
+        public static double NiceNumber(this double val, bool ceil = false)
         {
             if (val == 0)
                 return val;

@@ -1,0 +1,4 @@
+namespace AlvotoSaubReport.Utils;
+
+public static class FloatManipulation {
+}
