@@ -40,7 +40,7 @@ namespace DrateZa
             var series = new LineSeries { StepsCount = gridCommon.VCount, Accessor = (i) => i.WellDepth, Color = new DeviceRgb(0, 0, 0) };
             area.Series = new List<ISeries> { series };
 
-            var step = (end - begin) / gridCommon.VCount;
+            var step = end - begin;
             area.Draw(canvas, canvasSize, begin, step, result);
         }
 

@@ -134,6 +134,8 @@ public class ReprotGeneratorPdf : IReportGenerator {
 
             if(WithCharts) {
                 OnProgressInvoke("Формируется страница графиков.");
+                dayDepthCreator.AddPages(document);
+                document.Add(new AreaBreak(iText.Layout.Properties.AreaBreakType.NEXT_PAGE));
                 chartPagesCreator.AddPages(document);
             }
             OnProgressInvoke("Сохранение.", 95f);
@@ -202,6 +204,7 @@ public class ReprotGeneratorPdf : IReportGenerator {
         if(WithCharts) {
             int charts = chartPagesCreator.GetPagesCount();
             count += (charts > 0 ? charts : 0);
+            count += dayDepthCreator.GetPagesCount();
         }
 
         if(WithEvents) {

@@ -1,6 +1,7 @@
 using AlvotoSaubReport;
 using AlvotoSaubReport.Model;
 using UglyToad.PdfPig;
+using UglyToad.PdfPig.Core;
 using UglyToad.PdfPig.Outline;
 
 namespace DrateZa.Tests;
@@ -99,14 +100,27 @@ public class ReportTests {
         using var pdf = Make(Generator(source, charts: true, events: false, hours: 3.2));
 
         var pages = Texts(pdf);
-        Assert.Equal(3, pages.Length);
-        Assert.Contains("Раздел \"графики\"  c 01.03.26 22:00 по 01.03.26 23:04", pages[1]);
-        Assert.Contains("СЛАЙД", pages[1]);
-        Assert.Contains("Момент на роторе", pages[1]);
-        Assert.Contains("1010", pages[1]); // the depth column
-        Assert.Contains("c 02.03.26 00:08 по 02.03.26 01:12", pages[2]);
-        Assert.True(HasFooter(pdf, 2) && HasFooter(pdf, 3));
-        Assert.Equal(new[] { ("01.03.2026", 2), ("02.03.2026", 3) }, Days(Bookmark(pdf, "Графики")));
+        Assert.Equal(4, pages.Length); // the title, the depth page and two chart pages
+        Assert.Contains("Раздел \"графики\"  c 01.03.26 22:00 по 01.03.26 23:04", pages[2]);
+        Assert.Contains("СЛАЙД", pages[2]);
+        Assert.Contains("Момент на роторе", pages[2]);
+        Assert.Contains("1010", pages[2]); // the depth column
+        Assert.Contains("c 02.03.26 00:08 по 02.03.26 01:12", pages[3]);
+        Assert.True(HasFooter(pdf, 3) && HasFooter(pdf, 4));
+        Assert.Equal(new[] { ("01.03.2026", 3), ("02.03.2026", 4) }, Days(Bookmark(pdf, "Графики")));
+    }
+
+    [Fact]
+    public void DepthPagePlotsAllTheDataDownThePage() {
+        using var pdf = Make(Generator(new TestDataSource().AddSamples(0, 180), charts: true, events: false));
+
+        var page = pdf.GetPage(2);
+        Assert.DoesNotContain("Раздел", page.Text);
+        Assert.Contains("1250", page.Text); // the depth scale: 1000 - 1500
+        // the curve: each sample lower than the one before, none flat along the bottom
+        var curve = page.Paths.SelectMany(p => p).MaxBy(p => p.Commands.Count)!.Commands.OfType<PdfSubpath.Line>().ToList();
+        Assert.Equal(180, curve.Count);
+        Assert.All(curve.Skip(1), line => Assert.True(line.To.Y < line.From.Y));
     }
 
     [Fact]
@@ -123,7 +137,7 @@ public class ReportTests {
         int count = generator.GetPagesCount();
 
         using var pdf = Make(generator);
-        Assert.Equal(1 + 3 + 2, count);
+        Assert.Equal(1 + 1 + 3 + 2, count);
         Assert.Equal(pdf.NumberOfPages, count);
     }
 
