@@ -126,14 +126,13 @@ namespace iText.Kernel.Pdf {
     /// The pages are those of iTextSharp's document: the last page is the one it writes now.
     /// </summary>
     public class PdfDocument : IDisposable {
-        internal readonly Its.Document Base = new();
+        internal readonly Its.Document Base = new(); // A4, as the default page size
         internal readonly ItsPdf.PdfWriter Writer;
         private readonly PdfOutline outlines = new("");
         private PageSize defaultPageSize = PageSize.A4;
 
         public PdfDocument(PdfWriter writer) {
             Writer = ItsPdf.PdfWriter.GetInstance(Base, writer.Stream);
-            SetDefaultPageSize(defaultPageSize);
         }
 
         /// <summary>Nothing to do: iTextSharp adds each font to the file where it is used</summary>
