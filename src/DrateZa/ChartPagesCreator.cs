@@ -84,12 +84,11 @@ namespace DrateZa
         {
             var outline = MakeBookmarkOnCurrentPage("Графики", document, document.GetPdfDocument().GetOutlines(false));
             var lastDate = Begin.AddDays(-1);
-            for (var i = Begin; i < End; i += TimePerPage)
+            for (var begin = Begin; begin < End; begin += TimePerPage)
             {
-                var begin = i;
-                var end = i + TimePerPage;
+                var end = begin + TimePerPage;
                 var canvas = new PdfCanvas(document.GetPdfDocument().GetLastPage());
-                if (chart.Draw(canvas, i, TimePerPage))
+                if (chart.Draw(canvas, begin, TimePerPage))
                 {
                     if (lastDate.Day != begin.Day)
                     {
@@ -98,7 +97,7 @@ namespace DrateZa
                     }
                     AddHeader(document, $" c {begin:dd.MM.yy HH:mm} по {end:dd.MM.yy HH:mm}");
                     AddFooter(document, $"{document.GetPdfDocument().GetNumberOfPages()}");
-                    if (i + TimePerPage < End)
+                    if (begin + TimePerPage < End)
                         document.Add(new AreaBreak(AreaBreakType.NEXT_PAGE));
                 }
             }

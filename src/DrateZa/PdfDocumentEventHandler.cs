@@ -16,7 +16,6 @@ namespace DrateZa
         {
             if (currentEvent is PdfDocumentEvent documentEvent)
             {
-                var page = documentEvent.GetPage();
                 var currentPageCount = documentEvent.GetDocument().GetNumberOfPages();
                 if (lastPageCount != currentPageCount)
                 {

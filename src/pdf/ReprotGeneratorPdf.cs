@@ -286,8 +286,7 @@ internal class TitlePageCreator : PagesCreatorBase {
         tableBottom.AddCell(MakeCellTextRight($"часовой пояс: {info.TimeZoneId} ({TimeSpan.FromHours(info.TimeZoneOffsetTotalHours).ToString("hh\\:mm")})"));
         document.Add(tableBottom);
 
-        Document draft = document;
-        AddFooter(draft, $"Сформирован {DateTime.Now: dd.MM.yyyy}", iText.Layout.Properties.TextAlignment.CENTER);
+        AddFooter(document, $"Сформирован {DateTime.Now: dd.MM.yyyy}", iText.Layout.Properties.TextAlignment.CENTER);
 
         MakeBookmarkOnCurrentPage($"Титульный лист", document);
 

@@ -84,15 +84,12 @@ namespace iText.Kernel.Events {
         public const string START_PAGE = "StartPdfPage";
 
         private readonly PdfDocument document;
-        private readonly PdfPage page;
 
-        internal PdfDocumentEvent(PdfDocument document, PdfPage page) {
+        internal PdfDocumentEvent(PdfDocument document) {
             this.document = document;
-            this.page = page;
         }
 
         public PdfDocument GetDocument() => document;
-        public PdfPage GetPage() => page;
     }
 }
 
@@ -178,7 +175,7 @@ namespace iText.Kernel.Pdf {
             }
 
             public override void OnStartPage(ItsPdf.PdfWriter writer, Its.Document itsDocument)
-                => handler.HandleEvent(new PdfDocumentEvent(document, document.GetLastPage()));
+                => handler.HandleEvent(new PdfDocumentEvent(document));
         }
     }
 

@@ -49,14 +49,13 @@ internal class Area {
         DrawScale(canvas, rectangle, min, max);
 
         // сетка
-        Rectangle smallR = rectangle;
-        this.Grid?.Draw(canvas, smallR);
+        this.Grid?.Draw(canvas, rectangle);
 
         foreach(ISeries series in this.Series) {
             series.StepsCount = Grid.VCount;
             series.MinValue = min;
             series.MaxValue = max;
-            series.Draw(canvas, smallR, begin, step, data);
+            series.Draw(canvas, rectangle, begin, step, data);
         }
     }
 
