@@ -114,12 +114,12 @@ internal class Area {
         float right = rectangle.GetRight() - max.ToString(ScaleFormat, CultureInfo.InvariantCulture).Length * fontWidth;
 
         const int count = 3;
-        float stepX = (float)((right - left) / (count - 1));
+        float stepX = (right - left) / (count - 1);
         float y = rectangle.GetTop() + 2f;
 
         canvas.SetFontAndSize(FontBase, fontSize)
             .SetFillColor(Grid.Color);
-        for(int idx = 0; idx < 3; ++idx) {
+        for(int idx = 0; idx < count; ++idx) {
             double val = min + (max - min) * idx / (count - 1);
             string str = val.ToString(ScaleFormat, CultureInfo.InvariantCulture);
             canvas

@@ -73,7 +73,7 @@ internal class Chart {
         TableSeries?.Draw(canvas, rectDepth, begin, step, sparedData);
 
         // header
-        float width = (float)((drawArea.GetWidth() - MarginLeft - MarginRight - rectDepth.GetWidth() - measureBorder * (Areas.Count - 1)) / (float)Areas.Count);
+        float width = (drawArea.GetWidth() - MarginLeft - MarginRight - rectDepth.GetWidth() - measureBorder * (Areas.Count - 1)) / Areas.Count;
         float y = drawArea.GetBottom() + MarginBottom;
         Rectangle rectHeader = new Rectangle(
             drawArea.GetLeft() + rectDepth.GetWidth() + MarginLeft,
@@ -122,11 +122,11 @@ internal class Chart {
         float speedMarkerX = drawArea.GetX() + MarginLeft;
 
         // отступ, чтоб текст маркера был расположен по его центру по высоте
-        float textBorderHeight = ((float)markerBoxHeight - fontSize) / 2f;
+        float textBorderHeight = (markerBoxHeight - fontSize) / 2f;
         // чтобы вывести маркер/название каждого трэка для каждого набора трэков (для каждой области -5я для 1й)
         // width - это длина области вывода маркера, размеров и названия трэка (вместе с отступом справа), высота области берется по размеру набора трэков
         // получаем ширину на группу набора, чтобы в сумме их получилось 5 (вывод с разделением по области графиков) 
-        float speedGroupMarkerWidth = (float)((float)(drawArea.GetWidth() - MarginLeft - MarginRight) / (1 + Areas.Count));
+        float speedGroupMarkerWidth = (drawArea.GetWidth() - MarginLeft - MarginRight) / (1 + Areas.Count);
 
         // установка шрифта,  цвет контура (границ) маркера на область диаграммы (в частности контур String _header)
         canvas.SetFontAndSize(this.FontBase, fontSize).SetStrokeColor(colorHeaderRectStroke);
@@ -134,7 +134,7 @@ internal class Chart {
         DrawHeaderModes(canvas, speedMarkerY, speedMarkerX);
 
         // для вывода сверху вниз, начиная с верхней стороны области подложки диаграммы
-        speedMarkerY = y0 - (float)(markerSize + fontMarkerBorder) * 5f;
+        speedMarkerY = y0 - (markerSize + fontMarkerBorder) * 5f;
         // X раздвинут 80 шагов/трэков
         speedMarkerX += 80f;
         foreach(var area in Areas) {
@@ -170,7 +170,7 @@ internal class Chart {
         int fontSize = 8;
 
         // отступ, чтоб текст маркера был расположен по его центру по высоте
-        float textBorderHeight = ((float)markerSize - fontSize) / 2f;
+        float textBorderHeight = (markerSize - fontSize) / 2f;
 
         const int maxModeRows = 5;
         int modeIdx = 0;

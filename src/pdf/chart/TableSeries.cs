@@ -124,7 +124,7 @@ internal class TableSeries : ISeries
         var nb_secs = date - before!.Date;
 
         /// mx + p
-        var result = (double?)accessor(before) + slopCoeef * nb_secs.TotalSeconds;
+        var result = accessor(before) + slopCoeef * nb_secs.TotalSeconds;
 
         return result;
     }
