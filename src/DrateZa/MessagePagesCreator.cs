@@ -50,9 +50,9 @@ namespace DrateZa
             var width = pageSize.GetWidth();
             var cellWidthDate = 60;
             var cellWidthTime = 60;
-            var cellWidthMessage = 100;
-            var cellWidthUser = width - cellWidthMessage - cellWidthTime - cellWidthDate;
-            tableColumnWidths = new[] { cellWidthDate, cellWidthTime, cellWidthUser, cellWidthMessage };
+            var cellWidthUser = 100;
+            var cellWidthMessage = width - cellWidthUser - cellWidthTime - cellWidthDate;
+            tableColumnWidths = new[] { cellWidthDate, cellWidthTime, cellWidthMessage, cellWidthUser };
 
             var outline = MakeBookmarkOnCurrentPage("Сообщения", document, document.GetPdfDocument().GetOutlines(false));
             var lastDate = Begin.AddDays(-1);

@@ -31,12 +31,12 @@ namespace DrateZa
             var lastPage = document.GetPdfDocument().GetLastPage();
             var pageCanvas = new PdfCanvas(lastPage);
             var pageSize = lastPage.GetPageSize();
-            var h = 30;
-            var w = 15;
-            var footerSize = new Rectangle(40, pageSize.GetBottom() + pageSize.GetHeight() - h, pageSize.GetWidth() - 40, w);
-            var footerCanvas = new Canvas(pageCanvas, footerSize);
-            var footerParagraph = new Paragraph($"{HeaderPrefix + " " + headerBody}").AddStyle(StyleBase).SetTextAlignment(TextAlignment.LEFT);
-            footerCanvas.Add(footerParagraph);
+            var topOffset = 30;
+            var height = 15;
+            var headerSize = new Rectangle(40, pageSize.GetBottom() + pageSize.GetHeight() - topOffset, pageSize.GetWidth() - 40, height);
+            var headerCanvas = new Canvas(pageCanvas, headerSize);
+            var headerParagraph = new Paragraph($"{HeaderPrefix + " " + headerBody}").AddStyle(StyleBase).SetTextAlignment(TextAlignment.LEFT);
+            headerCanvas.Add(headerParagraph);
         }
 
         protected static PdfOutline MakeBookmarkOnCurrentPage(string title, Document document, PdfOutline? pdfOutline = null)

@@ -118,42 +118,42 @@ internal class Chart {
         // расстояние от верхней стороны активной области диаграммы до верхней стороны области прямоугольника-маркера
         float y0 = drawArea.GetTop() - MarginTop - 15;
         // для отступа маркера по высоте (вместе с отступом между маркерами, который нашла subY)
-        float speedMarkerY = y0;
-        float speedMarkerX = drawArea.GetX() + MarginLeft;
+        float groupMarkerY = y0;
+        float groupMarkerX = drawArea.GetX() + MarginLeft;
 
         // отступ, чтоб текст маркера был расположен по его центру по высоте
         float textBorderHeight = (markerBoxHeight - fontSize) / 2f;
         // чтобы вывести маркер/название каждого трэка для каждого набора трэков (для каждой области -5я для 1й)
         // width - это длина области вывода маркера, размеров и названия трэка (вместе с отступом справа), высота области берется по размеру набора трэков
         // получаем ширину на группу набора, чтобы в сумме их получилось 5 (вывод с разделением по области графиков) 
-        float speedGroupMarkerWidth = (drawArea.GetWidth() - MarginLeft - MarginRight) / (1 + Areas.Count);
+        float groupMarkerWidth = (drawArea.GetWidth() - MarginLeft - MarginRight) / (1 + Areas.Count);
 
         // установка шрифта,  цвет контура (границ) маркера на область диаграммы (в частности контур String _header)
         canvas.SetFontAndSize(this.FontBase, fontSize).SetStrokeColor(colorHeaderRectStroke);
 
-        DrawHeaderModes(canvas, speedMarkerY, speedMarkerX);
+        DrawHeaderModes(canvas, groupMarkerY, groupMarkerX);
 
         // для вывода сверху вниз, начиная с верхней стороны области подложки диаграммы
-        speedMarkerY = y0 - (markerSize + fontMarkerBorder) * 5f;
+        groupMarkerY = y0 - (markerSize + fontMarkerBorder) * 5f;
         // X раздвинут 80 шагов/трэков
-        speedMarkerX += 80f;
+        groupMarkerX += 80f;
         foreach(var area in Areas) {
-            float markerY = speedMarkerY + markerSize + fontMarkerBorder;
+            float markerY = groupMarkerY + markerSize + fontMarkerBorder;
             foreach(var series in area.Series) {
                 canvas.SetFillColor(series.Color)
-                    .Rectangle(speedMarkerX, markerY, commonBoxSize, markerBoxHeight)
+                    .Rectangle(groupMarkerX, markerY, commonBoxSize, markerBoxHeight)
                     .FillStroke()
                     .BeginText()
-                    .MoveText(speedMarkerX + commonBoxSize + fontMarkerBorder, markerY + textBorderHeight)
+                    .MoveText(groupMarkerX + commonBoxSize + fontMarkerBorder, markerY + textBorderHeight)
                     .SetFillColor(colorHeaderText)
                     .ShowText(series.Title)
                     .EndText();
                 markerY += markerSize + fontMarkerBorder;
             }
-            speedMarkerX += speedGroupMarkerWidth;
+            groupMarkerX += groupMarkerWidth;
         }
         canvas.EndPath();
-        return y0 - speedMarkerY;
+        return y0 - groupMarkerY;
     }
 
     private void DrawHeaderModes(PdfCanvas canvas, float y, float x) {

@@ -11,7 +11,7 @@ namespace DrateZa.Chart;
 /// </summary>
 internal class RectangleSeries : ISeries
 {
-    private readonly Dictionary<int, Color> modeParams;
+    private readonly Dictionary<int, Color> modeColors;
 
     /// not applicable
     public string? Title { get; set; }
@@ -30,10 +30,10 @@ internal class RectangleSeries : ISeries
 
     public RectangleSeries(IEnumerable<ModeParams> modeParams) 
     {
-        this.modeParams = new Dictionary<int, Color>(modeParams.Count());
+        this.modeColors = new Dictionary<int, Color>(modeParams.Count());
         foreach (var mp in modeParams)
         {
-            this.modeParams[mp.Id] = mp.Color;
+            this.modeColors[mp.Id] = mp.Color;
         }
     }
 
@@ -69,7 +69,7 @@ internal class RectangleSeries : ISeries
         canvas.SetExtGState(new PdfExtGState().SetFillOpacity(.5F));
         for (int i = 0; i < modesList.Count; ++i)
         {
-            var color = modeParams.GetValueOrDefault(modesList[i].mode);
+            var color = modeColors.GetValueOrDefault(modesList[i].mode);
             if(color is null)
             {
                 continue;

@@ -62,11 +62,11 @@ internal class TableSeries : ISeries
         var stepsSize = step / StepsCount;
         for (int stepNumber = 1; stepNumber < StepsCount; ++stepNumber)
         {
-            DateTime currtentSampleTime = begin + stepsSize * stepNumber;
+            DateTime currentSampleTime = begin + stepsSize * stepNumber;
 
-            string time = currtentSampleTime.ToString("HH:mm");
+            string time = currentSampleTime.ToString("HH:mm");
 
-            string value = Linterp(currtentSampleTime, data, Accessor!)?.ToString("#0") ?? "";
+            string value = Linterp(currentSampleTime, data, Accessor!)?.ToString("#0") ?? "";
 
             canvas.BeginText()
                                 .MoveText(startTimeStampX, topY - currentPlacement) /// set start offset
@@ -119,12 +119,12 @@ internal class TableSeries : ISeries
         var valDelta = accessor(after) - accessor(before);
         var timeDelta = (after!.Date - before!.Date).TotalSeconds;
 
-        var slopCoeef = valDelta / timeDelta;
+        var slopeCoefficient = valDelta / timeDelta;
 
         var nb_secs = date - before!.Date;
 
         /// mx + p
-        var result = accessor(before) + slopCoeef * nb_secs.TotalSeconds;
+        var result = accessor(before) + slopeCoefficient * nb_secs.TotalSeconds;
 
         return result;
     }
