@@ -97,7 +97,7 @@ namespace DrateZa
                     }
                     AddHeader(document, $" c {begin:dd.MM.yy HH:mm} по {end:dd.MM.yy HH:mm}");
                     AddFooter(document, $"{document.GetPdfDocument().GetNumberOfPages()}");
-                    if (begin + TimePerPage < End)
+                    if (end < End)
                         document.Add(new AreaBreak(AreaBreakType.NEXT_PAGE));
                 }
             }
